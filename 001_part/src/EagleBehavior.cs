@@ -1,0 +1,47 @@
+using Scripts.Behavior;
+using UnityEngine;
+
+/// <summary>
+/// Eagle setup: same body and collider as the bird, with a wider speed range of 0.5 to 0.8.
+/// </summary>
+public class EagleBehavior : AnimalBehavior
+{
+    protected override void InitializeValue()
+    {
+        gameObject.tag = "Model";
+
+        // Gravity is off here; the body would otherwise fall with nothing in the shown code to
+        // hold it up.
+        rb.useGravity = false;
+        rb.collisionDetectionMode = CollisionDetectionMode.Discrete;
+        rb.interpolation = RigidbodyInterpolation.None;
+        rb.constraints = RigidbodyConstraints.FreezeRotation;
+        rb.mass = 10;
+
+        modelRot = this.transform.localRotation;
+        this.transform.localScale = new Vector3(3f, 3f, 3f);
+
+        modelCollider.center = new Vector3(0.0f, 0f, -0.02f);
+        modelCollider.radius = 0.04f;
+        modelCollider.height = 0.2f;
+        modelCollider.direction = 2;
+
+        moveSpeedMin = 0.5f;
+        moveSpeedMax = 0.8f;
+
+        // Capsule bottom centre: y = 0 - 0.2/2 = -0.1, z = -0.02.
+        rayPosition = new Vector3(modelCollider.center.x, modelCollider.center.y - modelCollider.height / 2, modelCollider.center.z);
+
+        isEnterZone = false;
+        isExit = false;
+        isMoveable = false;
+        isAnim = false;
+    }
+
+    protected override void Update()
+    {
+        base.Update();
+        // Eagles keep some tilt, so rotation is limited instead of being clamped to upright.
+        LimitRotation();
+    }
+}
