@@ -120,6 +120,21 @@ static class Frames
         for (var t = 0f; t < seconds; t += frame) Engine.Step(frame);
     }
 
+    /// <summary>A fresh start of the program on the given scene, as the start runs it.</summary>
+    public static void Boot(string scene = "Preload")
+    {
+        Scenes.RegisterAll();
+        Clear();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Engine.Step();
+    }
+
+    /// <summary>The bodies of the open "Default" modals.</summary>
+    public static string[] Notices() =>
+        UnityEngine.Object.FindObjectsOfType<Gravitons.UI.Modal.GenericModal>().Select(m => m.Body).ToArray();
+
+    public static bool InScene(string name) => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name;
+
     /// <summary>Destroys every object, kept ones too, so a test starts from an empty world.</summary>
     public static void Clear()
     {

@@ -282,6 +282,7 @@ public class BundleVersionChecker
 
     private void WriteAsset(string file, Byte[] bytes)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
         using (var sw = new FileStream(file, FileMode.Create, FileAccess.Write))
         {
             //data is already bytes array.
