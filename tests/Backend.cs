@@ -117,7 +117,7 @@ static class Frames
     /// <summary>Steps the given game time.</summary>
     public static void Run(float seconds, float frame = 1f / 60f)
     {
-        for (var t = 0f; t < seconds; t += frame) Engine.Step(frame);
+        for (var i = (int)System.Math.Round(seconds / frame); i > 0; i--) Engine.Step(frame);
     }
 
     /// <summary>A fresh start of the program on the given scene, as the start runs it.</summary>
