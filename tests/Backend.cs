@@ -135,10 +135,15 @@ static class Frames
 
     public static bool InScene(string name) => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == name;
 
-    /// <summary>Destroys every object, kept ones too, so a test starts from an empty world.</summary>
+    /// <summary>
+    /// Destroys every object, kept ones too, and takes up any scene load still pending with an
+    /// empty scene, so a test starts from an empty world.
+    /// </summary>
     public static void Clear()
     {
         foreach (var go in Engine.Objects) UnityEngine.Object.Destroy(go);
+        Engine.RegisterScene("Empty", () => { });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Empty");
         Engine.Step();
     }
 }

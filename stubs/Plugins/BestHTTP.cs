@@ -200,7 +200,9 @@ namespace BestHTTP.SocketIO
         {
             if (!handlers.TryGetValue(eventName, out var list)) return;
             var packet = new Packet { EventName = eventName };
-            foreach (var callback in list.ToArray()) callback(this, packet, args);
+            // A handler whose script was destroyed is not called, as a destroyed object no longer runs.
+            foreach (var callback in list.ToArray())
+                if (!(callback.Target is UnityEngine.Object owner) || owner != null) callback(this, packet, args);
         });
 
         /// <summary>A JSON object arrives as Dictionary&lt;string, object&gt;, a string as a string.</summary>
