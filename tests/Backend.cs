@@ -23,6 +23,8 @@ static class Backend
 {
     public static readonly string Root = FindRoot(AppContext.BaseDirectory);
     public static readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+    /// <summary>The app's console lines: its screen and logs.</summary>
+    public static readonly ConcurrentQueue<string> Screen = new ConcurrentQueue<string>();
     public static string Url;
     static Process server;
     static string serverData;
@@ -37,6 +39,12 @@ static class Backend
         Environment.SetEnvironmentVariable("COLORING_SERVER_URL", Url);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Directory.CreateTempSubdirectory("coloring-tests").FullName);
         AppDomain.CurrentDomain.ProcessExit += (s, e) => Stop();
+        Console.SetOut(new Recorder());
+    }
+
+    class Recorder : StringWriter
+    {
+        public override void WriteLine(string value) => Screen.Enqueue(value);
     }
 
     static string FindRoot(string dir) => File.Exists(Path.Combine(dir, "ColoringScreen.slnx")) ? dir : FindRoot(Path.GetDirectoryName(dir.TrimEnd('/')));
@@ -47,6 +55,7 @@ static class Backend
         dataFile ??= Path.Combine(Root, "stubs", "server", "data.json");
         if (server != null && serverData == dataFile) return;
         Stop();
+        Lines.Clear();
         var info = new ProcessStartInfo("node", "server.js")
         {
             WorkingDirectory = Path.Combine(Root, "stubs", "server"),
@@ -67,7 +76,7 @@ static class Backend
         Assert.True(ready.Wait(TimeSpan.FromSeconds(20)), "the backend stand-in did not start");
     }
 
-    static void Stop()
+    public static void Stop()
     {
         if (server == null) return;
         server.Kill();

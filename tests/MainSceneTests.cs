@@ -3,6 +3,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using Scripts.Behavior;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MainSceneTests
@@ -118,5 +119,19 @@ public class MainSceneTests
         Assert.True(first == null);
         Assert.True(label == null);
         Assert.Equal(10, Animals().Count(a => a.activeSelf));
+    }
+
+    [Fact]
+    public void MainControlsSwitchSubScenesShowUserInfoAndSetTheLayerMatrix()
+    {
+        BootMain();
+        var info = Object.FindObjectsOfType<Button>().Single().transform.parent;
+
+        Program.Type("Show info");
+
+        Assert.Equal("7-[501-101]-v1", Object.FindObjectOfType<DisplayUserInfo>().GetComponent<Text>().text);
+        Assert.Equal("Hide info", Object.FindObjectsOfType<Button>().Single().Label);
+        Assert.False(info.gameObject.activeSelf);
+        Assert.True(Physics.GetIgnoreLayerCollision(2, 2));
     }
 }

@@ -148,6 +148,7 @@ namespace BestHTTP.SocketIO
             };
             client.OnReconnected += (s, attempt) => Raise("reconnect", attempt);
             client.OnError += (s, message) => Raise("error", new Error(SocketIOErrors.Internal, message));
+            client.OnReconnectError += (s, e) => Raise("error", new Error(SocketIOErrors.Internal, e.Message));
             client.OnDisconnected += (s, reason) => Raise("disconnect", reason);
         }
 
