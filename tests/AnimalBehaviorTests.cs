@@ -65,7 +65,7 @@ public class AnimalBehaviorTests
 
         var moved = tiger.transform.position - start;
         Assert.InRange(moved.magnitude / 2f, 0.3f - 1e-3f, 0.4f + 1e-3f);
-        Assert.True(moved.x < 0 && Mathf.Abs(moved.z) < 1e-3f);
+        Assert.True(moved.x < 0 && System.MathF.Abs(moved.z) < 1e-3f);
     }
 
     [Fact]

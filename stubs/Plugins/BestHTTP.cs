@@ -38,7 +38,6 @@ namespace BestHTTP
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
         public HTTPRequestStates State => state;
         public HTTPResponse Response { get; private set; }
-        public Exception Exception { get; private set; }
 
         public HTTPRequest(Uri uri, HTTPMethods methodType)
         {
@@ -69,14 +68,12 @@ namespace BestHTTP
                     };
                     state = HTTPRequestStates.Finished;
                 }
-                catch (OperationCanceledException e) when (timeout.IsCancellationRequested)
+                catch (OperationCanceledException) when (timeout.IsCancellationRequested)
                 {
-                    Exception = e;
                     state = HTTPRequestStates.TimedOut;
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    Exception = e;
                     state = HTTPRequestStates.Error;
                 }
             });
@@ -129,7 +126,6 @@ namespace BestHTTP.SocketIO
         }
 
         public void Open() => Socket.Open();
-        public void Close() => Socket.client.DisconnectAsync();
     }
 
     public class Socket
@@ -151,8 +147,6 @@ namespace BestHTTP.SocketIO
             client.OnReconnectError += (s, e) => Raise("error", new Error(SocketIOErrors.Internal, e.Message));
             client.OnDisconnected += (s, reason) => Raise("disconnect", reason);
         }
-
-        public bool IsOpen => client.Connected;
 
         public Socket On(SocketIOEventTypes type, SocketIOCallback callback) => On(type.ToString().ToLowerInvariant(), callback);
 

@@ -229,7 +229,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            var go = new GameObject(source.name) { tag = source.tag };
             go.active = source.activeSelf;
             go.transform.parent = parent;
             go.transform.localPosition = source.transform.localPosition;

@@ -26,7 +26,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public class UnityWebRequest : IDisposable
@@ -34,30 +33,20 @@ namespace UnityEngine.Networking
         static readonly HttpClient client = new HttpClient();
         HttpRequestMessage message;
 
-        public string url { get; }
-        public string method { get; }
         public long responseCode { get; private set; }
-        public string error { get; private set; }
-        public bool isDone { get; private set; }
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
 
         public UnityWebRequest(string url, string method)
         {
-            this.url = url;
-            this.method = method;
             message = new HttpRequestMessage(new HttpMethod(method), url);
         }
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET");
 
         public static UnityWebRequest Post(string uri, WWWForm formData) =>
             new UnityWebRequest(uri, "POST") { message = { Content = new FormUrlEncodedContent(formData.fields) } };
 
-        public void SetRequestHeader(string name, string value) => message.Headers.TryAddWithoutValidation(name, value);
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            var operation = new UnityWebRequestAsyncOperation();
             Task.Run(async () =>
             {
                 try
@@ -65,17 +54,12 @@ namespace UnityEngine.Networking
                     using var response = await client.SendAsync(message);
                     responseCode = (long)response.StatusCode;
                     downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                    if (!response.IsSuccessStatusCode) error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
                 }
                 catch (Exception e)
                 {
-                    error = e.Message;
+                    Debug.LogError(e.Message);
                 }
-                Engine.Post(() =>
-                {
-                    isDone = true;
-                    operation.Complete();
-                });
+                Engine.Post(operation.Complete);
             });
             return operation;
         }

@@ -75,12 +75,6 @@ namespace UnityEngine
             Save();
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
@@ -115,19 +109,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool useGravity = true;
-        public bool isKinematic;
         public float mass = 1;
-        public Vector3 velocity;
         public CollisionDetectionMode collisionDetectionMode;
         public RigidbodyInterpolation interpolation;
         public RigidbodyConstraints constraints;
     }
 
-    public class Collider : Component
-    {
-        public bool enabled = true;
-        public PhysicMaterial material;
-    }
+    public class Collider : Component { }
 
     public class CapsuleCollider : Collider
     {
@@ -176,7 +164,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -241,8 +228,6 @@ namespace UnityEngine
                 return hash;
             }
         }
-
-        public void Play(string stateName) => Play(StringToHash(stateName));
 
         public void Play(int stateNameHash)
         {

@@ -83,8 +83,6 @@ namespace TMPro
             }
         }
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 }
 
 namespace Unity.Collections
@@ -98,8 +96,7 @@ namespace NaughtyAttributes
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class DropdownAttribute : Attribute
     {
-        public string ValuesName { get; }
-        public DropdownAttribute(string valuesName) { ValuesName = valuesName; }
+        public DropdownAttribute(string valuesName) { }
     }
 
     public class DropdownList<T> : List<KeyValuePair<string, T>>
