@@ -138,6 +138,14 @@ static class Frames
         Engine.Step();
     }
 
+    /// <summary>A start with the lobby screen's stored session, until Main has loaded its theme.</summary>
+    public static void BootMain()
+    {
+        Backend.StoreSession("token-lobby-101");
+        Boot();
+        Assert.True(Until(() => InScene("Main") && BundleManager.ListModels != null && !LoadingScene.Instance.PanelLoading.activeSelf, 20));
+    }
+
     /// <summary>The bodies of the open "Default" modals.</summary>
     public static string[] Notices() =>
         UnityEngine.Object.FindObjectsOfType<Gravitons.UI.Modal.GenericModal>().Select(m => m.Body).ToArray();

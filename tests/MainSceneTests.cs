@@ -15,13 +15,6 @@ public class MainSceneTests
         Backend.Start();
     }
 
-    static void BootMain()
-    {
-        Backend.StoreSession("token-lobby-101");
-        Frames.Boot();
-        Assert.True(Frames.Until(() => Frames.InScene("Main") && BundleManager.ListModels != null && !LoadingScene.Instance.PanelLoading.activeSelf, 20));
-    }
-
     static string[] Downloaded() => Directory.GetFiles(ThemeFolder).Select(Path.GetFileName).OrderBy(n => n, System.StringComparer.Ordinal).ToArray();
 
     [Fact]
@@ -29,9 +22,9 @@ public class MainSceneTests
     {
         if (Directory.Exists(ThemeFolder)) Directory.Delete(ThemeFolder, true);
 
-        BootMain();
+        Frames.BootMain();
         var written = Directory.GetFiles(ThemeFolder).ToDictionary(f => f, File.GetLastWriteTimeUtc);
-        BootMain();
+        Frames.BootMain();
 
         Assert.Equal(new[] { "SharedLibrary.dll", "script.dll", "version.txt", "windows_bundle.unity3d" }, Downloaded());
         Assert.Equal(new[] { "windows_bundle.unity3d:1", "script.dll:1", "SharedLibrary.dll:1" }, File.ReadAllLines(Path.Combine(ThemeFolder, "version.txt")));
@@ -41,7 +34,7 @@ public class MainSceneTests
     [Fact]
     public void RaisedVersionDownloadsOnlyTheChangedFile()
     {
-        BootMain();
+        Frames.BootMain();
         var data = JObject.Parse(File.ReadAllText(Path.Combine(Backend.Root, "stubs", "server", "data.json")));
         data["themes"][0]["versions"][0]["packages"][1]["version"] = "2";
         var raised = Path.Combine(Path.GetTempPath(), "coloring-raised.json");
@@ -62,7 +55,7 @@ public class MainSceneTests
     [Fact]
     public void WholeNumberAndDottedVersionsCompareAsEqual()
     {
-        BootMain();
+        Frames.BootMain();
         File.WriteAllLines(Path.Combine(ThemeFolder, "version.txt"), new[] { "windows_bundle.unity3d:1.0.0", "script.dll:1.0.1", "SharedLibrary.dll:1" });
         var bundle = File.GetLastWriteTimeUtc(Path.Combine(ThemeFolder, "windows_bundle.unity3d"));
         var script = File.GetLastWriteTimeUtc(Path.Combine(ThemeFolder, "script.dll"));
@@ -76,7 +69,7 @@ public class MainSceneTests
     [Fact]
     public void BundleLoadsModelsWithBehaviourAndAnimatorBoundariesAndMusic()
     {
-        BootMain();
+        Frames.BootMain();
 
         Assert.Equal(15, BundleManager.ListModels.Count);
         Assert.Contains("eagle", BundleManager.ListModels.Keys);
@@ -100,7 +93,7 @@ public class MainSceneTests
     [Fact]
     public void ReceivedTextureBecomesALabelledAnimalAndTheOldestLeavesPastTheLimit()
     {
-        BootMain();
+        Frames.BootMain();
         SendTexture("Bear_1.png", "Phone 1");
         Assert.True(Frames.Until(() => Animals().Any(a => a.activeSelf)));
         var first = Animals()[0];
@@ -124,7 +117,7 @@ public class MainSceneTests
     [Fact]
     public void MainControlsSwitchSubScenesShowUserInfoAndSetTheLayerMatrix()
     {
-        BootMain();
+        Frames.BootMain();
         var info = Object.FindObjectsOfType<Button>().Single().transform.parent;
 
         Program.Type("Show info");

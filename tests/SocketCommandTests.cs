@@ -8,9 +8,7 @@ public class SocketCommandTests
     public SocketCommandTests()
     {
         Backend.Start();
-        Backend.StoreSession("token-lobby-101");
-        Frames.Boot();
-        Assert.True(Frames.Until(() => Frames.InScene("Main") && BundleManager.ListModels != null && !LoadingScene.Instance.PanelLoading.activeSelf, 20));
+        Frames.BootMain();
         Assert.NotNull(Backend.WaitForLine("JoinRoom 501 Lobby screen"));
     }
 
