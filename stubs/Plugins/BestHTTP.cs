@@ -93,10 +93,7 @@ namespace BestHTTP.SocketIO
 
     public enum SocketIOErrors { UnknownTransport = 0, UnknownSid, BadHandshakeMethod, BadRequest, Internal, User, Custom }
 
-    public class Packet
-    {
-        public string EventName { get; internal set; }
-    }
+    public class Packet { }
 
     public class Error
     {
@@ -194,7 +191,7 @@ namespace BestHTTP.SocketIO
         void Raise(string eventName, params object[] args) => UnityEngine.Engine.Post(() =>
         {
             if (!handlers.TryGetValue(eventName, out var list)) return;
-            var packet = new Packet { EventName = eventName };
+            var packet = new Packet();
             // A handler whose script was destroyed is not called, as a destroyed object no longer runs.
             foreach (var callback in list.ToArray())
                 if (!(callback.Target is UnityEngine.Object owner) || owner != null) callback(this, packet, args);

@@ -28,7 +28,7 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient();
         HttpRequestMessage message;
@@ -63,7 +63,5 @@ namespace UnityEngine.Networking
             });
             return operation;
         }
-
-        public void Dispose() => message.Dispose();
     }
 }
