@@ -64,12 +64,27 @@ public class ApiControllerTests
     }
 
     [Fact]
-    public void RequestWithoutValidTokenGets401AndNoContent()
+    public void RejectedOrClearedTokenSendsTheAppToLogin()
     {
+        var calls = new System.Action[]
+        {
+            () => Assert.Null(ApiController.Instance.GetUserCurrentTheme()),
+            () => ApiController.Instance.SetUserCurrentTheme(1),
+            () => Assert.Equal(string.Empty, ApiController.Instance.GetUserContent()),
+            () => Assert.Equal(string.Empty, ApiController.Instance.GetAllThemes()),
+            () => { GlobalData.Instance.ResetGlobalData(); Assert.Equal(string.Empty, GlobalData.Instance.UserToken); },
+        };
         Backend.StoreSession("no-such-token");
+        Frames.Boot();
+        Assert.True(Frames.Until(() => Frames.InScene("Login")));
 
-        Assert.Equal(string.Empty, ApiController.Instance.GetUserContent());
-        Assert.Null(ApiController.Instance.GetUserCurrentTheme());
+        foreach (var call in calls)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Empty");
+            Engine.Step();
+            call();
+            Assert.True(Frames.Until(() => Frames.InScene("Login"), 5));
+        }
     }
 
     [Fact]

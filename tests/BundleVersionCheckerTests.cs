@@ -16,6 +16,7 @@ public class BundleVersionCheckerTests
         GlobalData.Instance.UserContent = "{}";
         GlobalData.Instance.UserContentDic = new Dictionary<string, Theme> { { theme.name, theme } };
         GlobalData.Instance.UserInfo = new User { status = userStatus };
+        GlobalData.Instance.CurrentTheme = theme;
         return theme;
     }
 
@@ -42,6 +43,10 @@ public class BundleVersionCheckerTests
         Assert.Equal(new[] { "Theme contains no version." }, Frames.Notices());
 
         new BundleVersionChecker(Use(1, Version("1")));
+        Assert.Equal(new[] { "Theme contains no version." }, Frames.Notices());
+
+        Use(1, Version("1", Package("windows_bundle.unity3d")));
+        new BundleVersionChecker(new Theme { themeId = 6 }).CheckVersion();
         Assert.Equal(new[] { "Theme contains no version." }, Frames.Notices());
     }
 

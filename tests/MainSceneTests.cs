@@ -32,7 +32,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void RaisedVersionDownloadsOnlyTheChangedFile()
+    public void RaisedVersionDownloadsOnlyTheChangedFileAndRetriesAFailedDownload()
     {
         Frames.BootMain();
         var data = JObject.Parse(File.ReadAllText(Path.Combine(Backend.Root, "stubs", "server", "data.json")));
@@ -44,6 +44,13 @@ public class MainSceneTests
 
         Backend.Start(raised);
         Backend.StoreSession("token-lobby-101");
+        var interrupted = new BundleVersionChecker(GlobalData.Instance.CurrentTheme);
+        Backend.Stop();
+        interrupted.CheckVersion();
+        Assert.Equal(script, File.GetLastWriteTimeUtc(Path.Combine(ThemeFolder, "script.dll")));
+        Assert.DoesNotContain("script.dll:2", File.ReadAllLines(Path.Combine(ThemeFolder, "version.txt")));
+
+        Backend.Start(raised);
         new BundleVersionChecker(GlobalData.Instance.CurrentTheme).CheckVersion();
         Backend.Start();
 

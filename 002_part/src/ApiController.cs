@@ -61,10 +61,10 @@ public class ApiController
                                 return JObject.Parse(json)["data"].ToObject<Theme>();
                             }
                         }
-                        else if (response.StatusCode == 401)
-                        {
-                            LoadingScene.Instance.LoadScene("Login");
-                        }
+                    }
+                    else if (response.StatusCode == 401)
+                    {
+                        LoadingScene.Instance.LoadScene("Login");
                     }
                     break;
                 // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
@@ -120,10 +120,10 @@ public class ApiController
                             // Success
                             Debug.Log("[ApiController] SetUserCurrentTheme: success");
                         }
-                        else if (response.StatusCode == 401)
-                        {
-                            LoadingScene.Instance.LoadScene("Login");
-                        }
+                    }
+                    else if (response.StatusCode == 401)
+                    {
+                        LoadingScene.Instance.LoadScene("Login");
                     }
                     break;
                 // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
@@ -176,10 +176,10 @@ public class ApiController
                             // Success
                             return response.DataAsText;
                         }
-                        else if (response.StatusCode == 401)
-                        {
-                            LoadingScene.Instance.LoadScene("Login");
-                        }
+                    }
+                    else if (response.StatusCode == 401)
+                    {
+                        LoadingScene.Instance.LoadScene("Login");
                     }
                     break;
                 // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
@@ -409,10 +409,10 @@ public class ApiController
                         {
                             return response.DataAsText;
                         }
-                        else if (response.StatusCode == 401)
-                        {
-                            LoadingScene.Instance.LoadScene("Login");
-                        }
+                    }
+                    else if (response.StatusCode == 401)
+                    {
+                        LoadingScene.Instance.LoadScene("Login");
                     }
                     break;
                 // The request finished with an unexpected error. The request's Exception property may contain more info about the error.

@@ -8,7 +8,8 @@ using UnityEngine;
 public class BundleVersionChecker
 {
     private static readonly string TAG = "BundleVersionChecker";
-    private Dictionary<string, Package> bundleVersion;
+    private Dictionary<string, Package> bundleVersion = new Dictionary<string, Package>();
+    private HashSet<string> failedDownloads = new HashSet<string>();
     private Theme _theme;
 
     public BundleVersionChecker() : this(GlobalData.Instance.CurrentTheme)
@@ -59,13 +60,13 @@ public class BundleVersionChecker
         Version version;
         if (GlobalData.Instance.UserInfo.status == 3)
         {
-            version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value
+            version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value?
                 .versions.OrderByDescending(obd => obd.version)
                 .FirstOrDefault((fod => fod.packages.Count() > 0));
         }
         else
         {
-            version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value
+            version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value?
                 .versions.OrderByDescending(obd => obd.version)
                 .FirstOrDefault((fod =>
                     fod.packages.Count() > 0
@@ -201,8 +202,10 @@ public class BundleVersionChecker
                     DebugUtils.LogType.Error);
                 continue;
             }
+            var downloaded = false;
             DownloadFileHandler.Instance.DownloadAsset(raw.Value.path, raw.Value.fileSize,
-                data => { WriteAsset(bundleFilePath, data); });
+                data => { WriteAsset(bundleFilePath, data); downloaded = true; });
+            if (!downloaded) failedDownloads.Add(raw.Key);
             needToUpdateVersionTxt = true;
         }
 
@@ -270,7 +273,8 @@ public class BundleVersionChecker
         if (!Directory.Exists(themeFolderPath)) Directory.CreateDirectory(themeFolderPath);
         using (var sw = new StreamWriter(filePath))
         {
-            foreach (var raw in bundleVersion)
+            // A file whose download failed gets no line, so the next check downloads it again.
+            foreach (var raw in bundleVersion.Where(w => !failedDownloads.Contains(w.Key)))
             {
                 sw.WriteLine(raw.Value.fileName + ":" + raw.Value.version);
             }

@@ -55,7 +55,7 @@ public sealed class GlobalData
             // go back to PlayerPrefs.
             if (string.IsNullOrEmpty(userToken))
             {
-                if (PlayerPrefs.HasKey(Pref_UserToken_string))
+                if (!string.IsNullOrEmpty(PlayerPrefs.GetString(Pref_UserToken_string)))
                 {
                     userToken = PlayerPrefs.GetString(Pref_UserToken_string);
                 }

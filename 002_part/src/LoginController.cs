@@ -60,6 +60,7 @@ public class LoginController : MonoBehaviour {
                     {
                         ProceedLogin();
                         LoadingScene.Instance.DoDisableDevice();
+                        return;
                     }
                     break;
             }
@@ -145,9 +146,9 @@ public class LoginController : MonoBehaviour {
 
         if (string.IsNullOrEmpty(response.downloadHandler.text)) yield break;
 
-        JObject res = JObject.Parse(response.downloadHandler.text);
+        JObject res = JsonHelper.IsValidJson(response.downloadHandler.text) ? JObject.Parse(response.downloadHandler.text) : new JObject();
 
-        if (res["statuscode"].ToObject<int>() == 200)
+        if (res["statuscode"]?.ToObject<int>() == 200)
         {
             JObject data = JObject.Parse(JObject.Parse(res["data"].ToString())["device"].ToString());
 
