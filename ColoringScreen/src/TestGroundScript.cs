@@ -59,10 +59,9 @@ public class TestGroundScript : MonoBehaviour
 		var obj = Instantiate(models.Where(w => w.name.StartsWith(model, System.StringComparison.InvariantCultureIgnoreCase)).FirstOrDefault());
 		obj.transform.position = spawn;
 
-		var name = model;
 		// Picks the controller by a case-sensitive substring match, taking the first match in list
 		// order.
-		obj.GetComponent<Animator>().runtimeAnimatorController = animators.Where(w => w.name.Contains(name)).FirstOrDefault();
+		obj.GetComponent<Animator>().runtimeAnimatorController = animators.Where(w => w.name.Contains(model)).FirstOrDefault();
 		yield return new WaitForSeconds(0.1f);
 	}
 
@@ -111,8 +110,8 @@ public class TestGroundScript : MonoBehaviour
 	public string FirstCharToUpper(string input)
 	{
 		// An empty string throws from First().
-		var fisrtChar = input.First();
-		return fisrtChar.ToString().ToUpper() + input.Substring(1);
+		var firstChar = input.First();
+		return firstChar.ToString().ToUpper() + input.Substring(1);
 	}
 
 	public static System.Type GetAssemblyType(string typeName)
@@ -125,9 +124,9 @@ public class TestGroundScript : MonoBehaviour
 			return type;
 		}
 
-		foreach (var assemblyName in System.AppDomain.CurrentDomain.GetAssemblies())
+		foreach (var assembly in System.AppDomain.CurrentDomain.GetAssemblies())
 		{
-			type = assemblyName.GetType(typeName);
+			type = assembly.GetType(typeName);
 			if (type != null)
 			{
 				return type;
