@@ -218,8 +218,8 @@ public class ApiController
         {
             if (theme.HasValues)
             {
-                Theme strTheme = JsonConvert.DeserializeObject<Theme>(theme.ToString());
-                contents.Add(strTheme.name, strTheme);
+                Theme parsedTheme = JsonConvert.DeserializeObject<Theme>(theme.ToString());
+                contents.Add(parsedTheme.name, parsedTheme);
             }
         }
         return contents;

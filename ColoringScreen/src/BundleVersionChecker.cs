@@ -93,8 +93,8 @@ public class BundleVersionChecker
 
         Preload.Instance.versionBundle = version.version;
 
-        var _data = version.packages;
-        if (_data.Length == 0)
+        var packages = version.packages;
+        if (packages.Length == 0)
         {
             ModalManager.Show(LoadingScene.PopupType.Default.ToString(),
                 new GenericModalContent
@@ -112,7 +112,7 @@ public class BundleVersionChecker
             return;
         }
 
-        foreach (var raw in _data)
+        foreach (var raw in packages)
         {
             if (!string.IsNullOrEmpty(raw.fileName) && !raw.fileName.ToLower().EndsWith(".zip") &&
                 !raw.fileName.ToLower().StartsWith("database"))

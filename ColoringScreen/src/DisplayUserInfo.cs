@@ -3,21 +3,21 @@ using UnityEngine.UI;
 
 public class DisplayUserInfo : MonoBehaviour
 {
-    private Text tmpInfo;
+    private Text txtInfo;
 
     private void Awake()
     {
-        tmpInfo = GetComponent<Text>();
+        txtInfo = GetComponent<Text>();
     }
 
     private void OnEnable()
     {
-        if (tmpInfo == null)
+        if (txtInfo == null)
         {
             return;
         }
 
-        tmpInfo.text = string.Format("{0}-[{1}-{2}]-v{3}",
+        txtInfo.text = string.Format("{0}-[{1}-{2}]-v{3}",
             GlobalData.Instance.UserInfo.id,
             GlobalData.Instance.DevicePackId,
             GlobalData.Instance.DeviceId,
