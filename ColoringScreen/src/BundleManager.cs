@@ -56,7 +56,7 @@ public static class BundleManager
         var dictModels = new Dictionary<string, GameObject>();
 
         var assets = bundle.GetAllAssetNames().ToList();
-        var models = assets.Where(w => w.Contains("/model/default/")).Select(s => s).ToList(); //get all models.
+        var models = assets.Where(w => w.Contains("/model/default/")).ToList(); //get all models.
         LoadModelFromBundle(bundle, dictModels, models);
         if (dlcs != null && dlcs.Count > 0) //theme has DLC.
         {
@@ -67,7 +67,7 @@ public static class BundleManager
                     DebugUtils.PrintLog(TAG, "LoadModel",
                         $"Dlc content is null or empty (dlcId {dlc.dlcId})", DebugUtils.LogType.Error);
                 }
-                var dlcModels = assets.Where(w => w.Contains($"/model/{dlc.content}/")).Select(s => s).ToList();
+                var dlcModels = assets.Where(w => w.Contains($"/model/{dlc.content}/")).ToList();
                 LoadModelFromBundle(bundle, dictModels, dlcModels);
             }
         }//if (DLC).

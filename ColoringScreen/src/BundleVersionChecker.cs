@@ -62,15 +62,15 @@ public class BundleVersionChecker
         {
             version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value?
                 .versions.OrderByDescending(obd => obd.version)
-                .FirstOrDefault((fod => fod.packages.Count() > 0));
+                .FirstOrDefault(fod => fod.packages.Count() > 0);
         }
         else
         {
             version = GlobalData.Instance.UserContentDic.FirstOrDefault(fod => fod.Value.themeId == theme.themeId).Value?
                 .versions.OrderByDescending(obd => obd.version)
-                .FirstOrDefault((fod =>
+                .FirstOrDefault(fod =>
                     fod.packages.Count() > 0
-                    && fod.packages.FirstOrDefault().status == GlobalData.Instance.UserInfo.status));
+                    && fod.packages.FirstOrDefault().status == GlobalData.Instance.UserInfo.status);
         }
 
         if (version == null)

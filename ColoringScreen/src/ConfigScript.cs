@@ -7,8 +7,8 @@ public static class ConfigScript
     public static string DomainUrl => ServerUrl ?? "https://api.coloring.example";
     public static string SocketUrl => ServerUrl != null ? ServerUrl + "/socket.io/" : "https://socket.coloring.example/socket.io/";
 
-    public static string DatabaseFileFormatXML => $"database.xml";
-    public static string DatabaseFileFormatDAT => $"database.dat";
+    public static string DatabaseFileFormatXML => "database.xml";
+    public static string DatabaseFileFormatDAT => "database.dat";
 
     public static string AssetPath = $"{Application.persistentDataPath}/ColoringData";
 }

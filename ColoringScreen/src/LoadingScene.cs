@@ -65,11 +65,9 @@ public class LoadingScene : MonoBehaviour
 				}
 			}
 
-			var tempSliderValue = loadingSlider.value;
 			// The bar gains at most 1/loadingSceneMinDisplayTime per second, so with the default 2
 			// a full bar takes at least 2 seconds.
-			tempSliderValue += (Time.deltaTime / loadingSceneMinDisplayTime);
-			loadingSlider.value = Mathf.Clamp(tempSliderValue, 0, targetValue);
+			loadingSlider.value = Mathf.Clamp(loadingSlider.value + Time.deltaTime / loadingSceneMinDisplayTime, 0, targetValue);
 			// Hiding the panel and clearing operation stops further updates until the next
 			// LoadScene.
 			if (loadingSlider.value >= 1)

@@ -79,7 +79,7 @@ public class LoginController : MonoBehaviour {
     public void OnClickLogin()
     {
         // All spaces are stripped, so a code made only of spaces counts as empty.
-        var inputCode = inputDeviceID.text.ToString().Replace(" ", "");
+        var inputCode = inputDeviceID.text.Replace(" ", "");
         if (!string.IsNullOrEmpty(inputCode))
         {
             ProcessLogin(inputCode);
@@ -117,7 +117,7 @@ public class LoginController : MonoBehaviour {
             loadingModal = ModalManager.Show(LoadingScene.PopupType.Loading.ToString(),
                                      new LoadingModalContent()
                                      {
-                                         Body = string.Format("Validating code...")
+                                         Body = "Validating code..."
                                      },
                                      null);
         }
@@ -172,7 +172,7 @@ public class LoginController : MonoBehaviour {
         {
             // A 400 response that still carries device data means the code is valid but the device
             // is disabled.
-            if (!string.IsNullOrEmpty(response.downloadHandler.text) && JsonHelper.IsValidJson(response.downloadHandler.text) && !JsonHelper.IsNullOrEmpty((JObject.Parse(response.downloadHandler.text))["data"]["device"]))
+            if (!string.IsNullOrEmpty(response.downloadHandler.text) && JsonHelper.IsValidJson(response.downloadHandler.text) && !JsonHelper.IsNullOrEmpty(JObject.Parse(response.downloadHandler.text)["data"]["device"]))
             {
                 ModalManager.Show(LoadingScene.PopupType.Default.ToString(), new GenericModalContent()
                 {

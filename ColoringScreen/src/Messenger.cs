@@ -14,7 +14,7 @@ public class Messenger
 			if (instance == null)
 			{
 				instance = new Messenger();
-				instance.ListSubcribe = new System.Collections.Generic.Dictionary<System.Type, List<INotify>>();
+				instance.ListSubcribe = new Dictionary<System.Type, List<INotify>>();
 			}
 
 			return instance;
@@ -23,7 +23,7 @@ public class Messenger
 	/// <summary>
 	/// One subscriber list per message type, kept in subscription order.
 	/// </summary>
-	private Dictionary<System.Type, System.Collections.Generic.List<INotify>> ListSubcribe;
+	private Dictionary<System.Type, List<INotify>> ListSubcribe;
 
 	public void Subcribe<T>(INotify<T> c)
 	{

@@ -28,7 +28,7 @@ public class ModelUIName : MonoBehaviour
         txtTargetName.text = targetName;
         // acquiredTarget separates "never had a target" from "target was destroyed", so an unset
         // label survives.
-        acquiredTarget = target == null ? false : true;
+        acquiredTarget = target != null;
     }
     void Update()
     {
