@@ -10,8 +10,8 @@ public class EagleBehavior : AnimalBehavior
     {
         gameObject.tag = "Model";
 
-        // Gravity is off here; the body would otherwise fall with nothing in the shown code to
-        // hold it up.
+        // Gravity is off here; with it on, the body would fall, as nothing in these scripts holds
+        // it up.
         rb.useGravity = false;
         rb.collisionDetectionMode = CollisionDetectionMode.Discrete;
         rb.interpolation = RigidbodyInterpolation.None;
