@@ -29,7 +29,7 @@ public class PopupDisable : MonoBehaviour
         }
     }
     [HideInInspector]
-    new public string Message
+    public string Message
     {
         get
         {

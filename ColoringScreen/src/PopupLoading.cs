@@ -31,7 +31,7 @@ public class PopupLoading : MonoBehaviour
         }
     }
     [HideInInspector]
-    new public string Message
+    public string Message
     {
         get
         {

@@ -29,7 +29,7 @@ public class PopupYesNo : MonoBehaviour
         }
     }
     [HideInInspector]
-    new public string Message
+    public string Message
     {
         get
         {
